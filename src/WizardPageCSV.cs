@@ -650,7 +650,7 @@ namespace Lorvator.Plugins.CSV
                     string path = AssemblyDirectory;
                     // File.Copy without overwrite throws if a template of that name already
                     // exists. That error is reported with the same write-permission message.
-                    path = Path.Combine(path, "Templates");
+                    path = Path.Combine(path, "templates");
                     path = Path.Combine(path, Path.GetFileName(diag.FileName));
                     try
                     {
