@@ -375,13 +375,14 @@ namespace Lorvator.Plugins.CSV
         {
             switch (e.KeyChar)
             {
-               // Hiding the combo may move focus and raise Leave. With lvItem null at that moment,
-               // Leave returns early and the row keeps its old mapping.
+               // Hiding the combo and focusing the list raise Leave. With lvItem null at that
+               // moment, Leave returns early and the row keeps its old mapping.
                case (char)(int)Keys.Escape:
                     { //the user selected not to change, so revert
                         ListViewItem temp = lvItem;
                         lvItem = null;
                         comboBox1.Visible = false;
+                        listView1.Focus();
                         lvItem = temp;
                     }
                     break;
