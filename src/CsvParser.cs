@@ -288,7 +288,7 @@ namespace Lorvator.Plugins.CSV
 
 	/// <summary>
 	/// The table needs a column for the running number plus every kept column. Any exception is
-	/// only traced, and rows added so far stay.
+	/// traced and thrown on to the caller, and rows added so far stay.
 	/// </summary>
 	public void LoadCSVIntoTable(DataTable table, bool FirstRowHeader, TextReader stream, ArrayList Skip, int remoteCol)
 	{
@@ -313,6 +313,7 @@ namespace Lorvator.Plugins.CSV
 		catch (Exception e)
 		{
 			Trace.WriteLine(e.ToString());
+			throw;
 		}
     }
 }

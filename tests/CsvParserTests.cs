@@ -42,6 +42,7 @@ namespace Lorvator.Plugins.CSV.Tests
 
 			Assert.Equal(new[] { new[] { "1", "1", "3" }, new[] { "2", "4", "6" } }, Rows(numbered));
 			Assert.Equal(new[] { new[] { "3", "1" }, new[] { "6", "4" } }, Rows(remote));
+			Assert.ThrowsAny<System.ArgumentException>(() => new CsvParser().LoadCSVIntoTable(remote, true, new StringReader(csv), null, 0));
 		}
 	}
 }
