@@ -175,7 +175,8 @@ namespace Lorvator.Plugins.CSV
                                     if (!string.IsNullOrEmpty(val))
                                     {
                                         ulong n = 0;
-                                        if (!ulong.TryParse(val, out n))
+                                        // A remote ID must fit the short that the import stores below.
+                                        if (!ulong.TryParse(val, out n) || n > (ulong)short.MaxValue)
                                             stop = true;
                                         else if (participantList.FindParticipantByRemoteID((int)n) != null)
                                             stop = true;
@@ -266,9 +267,12 @@ namespace Lorvator.Plugins.CSV
 			}
 			catch(Exception ex)
 			{
-                // Any other failure is only traced. The dialog still closes with OK and keeps the
-                // partly built list.
+                // Any other failure abandons the import like a bad ID: the message is shown and the
+                // dialog stays open.
                 Trace.WriteLine(ex.ToString());
+                participantList = null;
+                this.DialogResult = DialogResult.None;
+                MessageBox.Show(ex.Message, csvLang[Lorvator.Languages.Strings.Error.Title]);
 			}
 			
         }

@@ -162,11 +162,13 @@ namespace Lorvator.Plugins.CSV.Tests
 		[InlineData("ID\nx\n", "ParticipantID")]
 		[InlineData("ID\n4\n4\n", "ParticipantID")]
 		[InlineData("Rid\n5\n5\n", "RemoteID")]
-		public void BadIdShowsAMessageAndKeepsTheWizardOpen(string csv, string field)
+		[InlineData("Rid\n70000\n", "RemoteID")]
+		[InlineData("A,B\nx,y\n", "Email,E mail")]
+		public void BadIdOrFailedImportShowsAMessageAndKeepsTheWizardOpen(string csv, string fields)
 		{
 			ParticipantList list = Wizard.Import(csv, page =>
 			{
-				SetFields(page, field);
+				SetFields(page, fields.Split(','));
 				string caption = null;
 				Wizard.WithDialog(() => ClickOK(page), box =>
 				{
