@@ -77,8 +77,9 @@ namespace Lorvator.Plugins.CSV
 		/// </summary>
 		public ParticipantList Import(string filename)
 		{
-			// Replaces the page built in the Language setter, so each import starts with a new
-			// wizard.
+			// Disposes and replaces the page built in the Language setter or by the last import,
+			// so each import starts with a new wizard.
+			pageCSV.Dispose();
 			pageCSV = new WizardPageCSV(csvLang);
 			LoadAllFieldsTemplate();
 			pageCSV.FileName = filename;

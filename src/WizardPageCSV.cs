@@ -84,6 +84,7 @@ namespace Lorvator.Plugins.CSV
 			{
 				participantList = new ParticipantList();
 				FieldsToSkip = new List<int>();
+				RemoteColumn = -1;
 
                 //this array represents standard header tag names
                 predefs = new List<string>();
@@ -100,7 +101,7 @@ namespace Lorvator.Plugins.CSV
                 {
                     // Both spellings count as a remote ID column, but the import switch below
                     // matches only "RemoteID" after spaces are removed. RemoteColumn keeps the
-                    // last matching row and is never reset to -1 here.
+                    // last matching row, or -1 when no row matches.
                     if ((item.SubItems[1].Text == "RemoteID") || (item.SubItems[1].Text == "Remote ID"))
                     {
                         RemoteColumn = item.Index;
@@ -463,11 +464,13 @@ namespace Lorvator.Plugins.CSV
 
         private void buttonAddField_Click(object sender, System.EventArgs e)
         {
-            InputForm frm = new InputForm();
-            frm.Description = "Please enter the name of your custom field";
-            if (frm.ShowDialog() == DialogResult.Cancel)
-                return;
-            comboBox1.Items.Add(frm.Input);
+            using (InputForm frm = new InputForm())
+            {
+                frm.Description = "Please enter the name of your custom field";
+                if (frm.ShowDialog() == DialogResult.Cancel)
+                    return;
+                comboBox1.Items.Add(frm.Input);
+            }
         }
         #endregion
 
@@ -513,7 +516,7 @@ namespace Lorvator.Plugins.CSV
                     if (templateNames[i].ToUpper().EndsWith(".MAP"))
                     {
                         string temp = Path.GetFileNameWithoutExtension(templateNames[i]);
-                        this.comboBoxTemplates.Items.Add(Path.GetFileNameWithoutExtension(temp));
+                        this.comboBoxTemplates.Items.Add(temp);
                     }
                 }
                 this.comboBoxTemplates.SelectedIndex = 0;
@@ -542,8 +545,10 @@ namespace Lorvator.Plugins.CSV
                    this.AddField(node.InnerText.Replace(" ", ""));
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                Trace.WriteLine(ex.ToString());
+                MessageBox.Show(ex.Message, "Lorvator ActionPoint");
             }
         }
 
@@ -593,7 +598,8 @@ namespace Lorvator.Plugins.CSV
             // named "None" could not be chosen.
             if (comboBoxTemplates.SelectedItem.ToString() != "None")
             {
-                this.LoadMapTemplate(comboBoxTemplates.SelectedItem.ToString());
+                if (!this.LoadMapTemplate(comboBoxTemplates.SelectedItem.ToString()))
+                    MessageBox.Show("The template could not be loaded.", "Lorvator ActionPoint");
             }
             else
             {
@@ -640,6 +646,7 @@ namespace Lorvator.Plugins.CSV
             catch (Exception ex)
             {
                 Trace.WriteLine(ex.ToString());
+                MessageBox.Show(ex.Message, "Lorvator ActionPoint");
             }
         }
         #endregion
