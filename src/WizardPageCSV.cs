@@ -316,7 +316,7 @@ namespace Lorvator.Plugins.CSV
 
         private void GetDelimiter()
         {
-            char[] testchars = new char[] { (char)CultureInfo.CurrentCulture.TextInfo.ListSeparator[0], ',', ';' };
+            char[] testchars = new char[] { CultureInfo.CurrentCulture.TextInfo.ListSeparator[0], ',', ';' };
             int numberOfFields = 0;
             foreach (char tryDelimiter in testchars)
             {
@@ -382,7 +382,7 @@ namespace Lorvator.Plugins.CSV
             {
                // Hiding the combo and focusing the list raise Leave. With lvItem null at that
                // moment, Leave returns early and the row keeps its old mapping.
-               case (char)(int)Keys.Escape:
+               case (char)Keys.Escape:
                     { //the user selected not to change, so revert
                         ListViewItem temp = lvItem;
                         lvItem = null;
@@ -391,7 +391,7 @@ namespace Lorvator.Plugins.CSV
                         lvItem = temp;
                     }
                     break;
-                case (char)(int)Keys.Enter:
+                case (char)Keys.Enter:
                     comboBox1.Visible = false;
                     break;
             }
