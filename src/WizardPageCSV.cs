@@ -207,8 +207,7 @@ namespace Lorvator.Plugins.CSV
                                     attrname = attrname.Replace(" ", "");
                                     if (predefs.Contains(attrname))
                                     {
-                                        int index = predefs.IndexOf(attrname);
-                                        switch(index)
+                                        switch(predefs.IndexOf(attrname))
                                         {
                                             //predefined header tag names
                                             case 0: //ParticipantID
@@ -515,8 +514,7 @@ namespace Lorvator.Plugins.CSV
                     // triggers the SelectedIndexChanged handler.
                     if (templateNames[i].ToUpper().EndsWith(".MAP"))
                     {
-                        string temp = Path.GetFileNameWithoutExtension(templateNames[i]);
-                        this.comboBoxTemplates.Items.Add(temp);
+                        this.comboBoxTemplates.Items.Add(Path.GetFileNameWithoutExtension(templateNames[i]));
                     }
                 }
                 this.comboBoxTemplates.SelectedIndex = 0;
